@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
+  private static T _instance;
+
+  /// <summary>
+  /// Lazily finds an active T in the scene, and returns null when there is none.
+  /// </summary>
+  public static T Instance () {
+    if (Singleton<T>._instance == null) {
+      Singleton<T>._instance = GameObject.FindObjectOfType(typeof(T)) as T;
+    }
+
+    return Singleton<T>._instance;
+  }
+
+  public static void SetInstance(T instance) {
+    Singleton<T>._instance = instance;
+  }
+}

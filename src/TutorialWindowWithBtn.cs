@@ -1,0 +1,27 @@
+using UnityEngine;
+using DG.Tweening;
+using UnityEngine.UI;
+
+public class TutorialWindowWithBtn : MonoBehaviour
+{
+    public Text desLabel;
+    public Button windowBtn;
+
+    private Transform selfTrans_;
+
+    void Awake()
+    {
+        selfTrans_ = transform;
+    }
+
+    void OnSpawned()
+    {
+        Perform();
+    }
+
+    void Perform()
+    {
+        selfTrans_.localScale = Vector3.one * 0.1f;
+        selfTrans_.DOScale(Vector3.one, 0.2f);
+    }
+}
