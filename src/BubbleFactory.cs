@@ -161,7 +161,7 @@ public class BubbleFactory : Singleton<BubbleFactory>
     /// Random types are resolved to a concrete colour before styling, because SetupBubble has no
     /// case for them.
     /// </summary>
-    public Bubble CreateBubble(Transform parent, BubbleTypeEnum type, BubbleTypeEnum normalSubType, int row = 0, int col = 0)
+    public Bubble CreateBubble(Transform parent, BubbleTypeEnum type, BubbleTypeEnum normalSubType = BubbleTypeEnum.BUBBLE_UNKNOWN, int row = 0, int col = 0)
     {
         Transform bubbleTrans = PoolManager.Pools["BubblePool"].Spawn("Bubble");
         bubbleTrans.parent = parent;

@@ -181,4 +181,23 @@ public partial class Lantern : MonoBehaviour
 			}
 		});
 	}
+	
+	/// <summary>
+	/// A shown light pulses between its own colour and a faint one until it is hidden.
+	/// </summary>
+	private void SetLightActive(bool active) {
+		if (lightTweener_ != null) {
+			lightTweener_.Kill();
+			lightTweener_ = null;
+		}
+		
+		lanternLight.gameObject.SetActive(active);
+		if (active) {
+			lanternLight.color = lightColor_;
+			Color faintColor = new Color(lightColor_.r, lightColor_.g, lightColor_.b, 0.3f);
+			lightTweener_ = DOTween.Sequence();
+			lightTweener_.Append(DOTween.To(()=> lanternLight.color, x=> lanternLight.color = x, faintColor, 0.5f));
+			lightTweener_.SetLoops(-1, LoopType.Yoyo);
+		}
+	}
 }

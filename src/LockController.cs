@@ -50,4 +50,22 @@ public class LockController : MonoBehaviour {
     {
         unlockStarCountLabel.gameObject.SetActive(false);
     }
+
+	/// <summary>
+	/// The lock head opens towards unlockPosTrans, the lock fades out, and SetUnlocked hides it.
+	/// </summary>
+	public void PerformUnlock() {
+		if (starCountLabelTween_ != null)
+		{
+			starCountLabelTween_.Kill();
+			starCountLabelTween_ = null;
+		}
+
+		HideUnlockStarCountLabel();
+
+		Sequence seq = DOTween.Sequence();
+		seq.Append(lockHead.transform.DOMove(unlockPosTrans.position, 0.5f));
+		seq.Append(DOTween.To(() => lockBody.color, x => { lockHead.color = x; lockBody.color = x; }, new Color(1.0f, 1.0f, 1.0f, 0.0f), 0.5f));
+		seq.AppendCallback(SetUnlocked);
+	}
 }

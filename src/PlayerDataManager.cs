@@ -576,7 +576,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 					if (UseItem(ItemType.Coin, item.price))
 					{
 						AddItem(item.type, 1);
-						Singleton<AlertManager>.Instance().AlertText(AlertText.PURCHASE_SUCCEED);
+						Singleton<AlertManager>.Instance().AlertText(AlertManager.PURCHASE_SUCCESS);
 						TDGAItem.OnPurchase(item.name, 1, item.price);
 						return true;
 					}
@@ -702,7 +702,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 					{
 						AddItem(item.type, 1);
 						AddPreferentialCount(type);
-						Singleton<AlertManager>.Instance().AlertText(AlertText.PURCHASE_SUCCEED);
+						Singleton<AlertManager>.Instance().AlertText(AlertManager.PURCHASE_SUCCESS);
 						TDGAItem.OnPurchase(item.name + "Preferential", 1, item.price);
 					}
 					else

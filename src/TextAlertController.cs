@@ -30,4 +30,16 @@ public partial class TextAlertController : MonoBehaviour {
 		
 		CreateTween();
 	}
+
+	/// <summary>
+	/// The text floats up, then fades out, and the alert hides itself.
+	/// </summary>
+	void CreateTween(){
+		Color clearColor = new Color(alertText.color.r, alertText.color.g, alertText.color.b, 0f);
+
+		Sequence seq = DOTween.Sequence();
+		seq.Append(alertTxtTrans_.DOLocalMove(startPos_ + new Vector3(0, 100, 0), 1f));
+		seq.Append(DOTween.To(() => alertText.color, x => alertText.color = x, clearColor, 0.5f));
+		seq.AppendCallback(OnTweenFinished);
+	}
 }

@@ -42,4 +42,21 @@ public partial class TutorialFinger : MonoBehaviour
     {
         fingerTrans_.gameObject.SetActive(false);
     }
+
+    /// <summary>
+    /// Loops: the finger appears at startTrans, fades in, slides to endTrans, hides, then waits.
+    /// </summary>
+    private void Perform()
+    {
+        ResetFinger();
+        fingerTrans_.position = startTrans.position;
+
+        seqTweener_ = DOTween.Sequence();
+        seqTweener_.AppendCallback(ResetFinger);
+        seqTweener_.Append(DOTween.To(() => fingerImage.color, x => fingerImage.color = x, Color.white, 0.3f));
+        seqTweener_.Append(fingerTrans_.DOMove(endTrans.position, 1f));
+        seqTweener_.AppendCallback(HideFinger);
+        seqTweener_.AppendInterval(0.5f);
+        seqTweener_.SetLoops(-1, LoopType.Restart);
+    }
 }

@@ -1,0 +1,42 @@
+/// <summary>
+/// Bubble kinds. The four basic colours are 0..3 and BUBBLE_COLOR_COUNT is 4; firework and snake
+/// lie between bomb and horz; every random type lies between BUBBLE_RANDOM_ALL and
+/// BUBBLE_RANDOM_BLUE_P. Level data stores these numbers.
+/// </summary>
+public enum BubbleTypeEnum
+{
+    BUBBLE_UNKNOWN = -1,
+    BUBBLE_COLOR_BLUE = 0,
+    BUBBLE_COLOR_RED = 1,
+    BUBBLE_COLOR_YELLOW = 2,
+    BUBBLE_COLOR_GREEN = 3,
+    BUBBLE_COLOR_COUNT = 4,
+    SUPER_BUBBLE_BOMB = 10,
+    SUPER_BUBBLE_SNAKE = 11,
+    SUPER_BUBBLE_FIREWORK = 12,
+    SUPER_BUBBLE_HORZ = 13,
+    OBSTACLE_BUBBLE_METAL = 20,
+    OBSTACLE_BUBBLE_SPIKE = 21,
+    OBSTACLE_BUBBLE_FROZEN = 22,
+    OBSTACLE_BUBBLE_DEATH = 23,
+    OBSTACLE_BUBBLE_MINUS = 24,
+    OBSTACLE_BUBBLE_PLUS = 25,
+    OBSTACLE_BUBBLE_MORPH = 26,
+    BUBBLE_RAINBOW = 30,
+    TARGET_BUBBLE = 31,
+    BUBBLE_RANDOM_ALL = 40,
+    BUBBLE_RANDOM_1 = 41,
+    BUBBLE_RANDOM_2 = 42,
+    BUBBLE_RANDOM_3 = 43,
+    BUBBLE_RANDOM_4 = 44,
+    BUBBLE_RANDOM_5 = 45,
+    BUBBLE_RANDOM_6 = 46,
+    BUBBLE_RANDOM_7 = 47,
+    BUBBLE_RANDOM_8 = 48,
+    BUBBLE_RANDOM_9 = 49,
+    BUBBLE_RANDOM_10 = 50,
+    BUBBLE_RANDOM_11 = 51,
+    BUBBLE_RANDOM_12 = 52,
+    BUBBLE_RANDOM_13 = 53,
+    BUBBLE_RANDOM_BLUE_P = 54,
+}

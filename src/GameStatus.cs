@@ -1,0 +1,7 @@
+public enum GameStatus
+{
+    Init,
+    Play,
+    Pause,
+    Over,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Indexes ScoreConfig's four-entry pop and drop tables.
+/// </summary>
+public enum ScoreUnitType
+{
+    Basic,
+    SuperBubble,
+    Target,
+    Obstacle,
+}

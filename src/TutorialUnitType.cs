@@ -1,0 +1,11 @@
+public enum TutorialUnitType
+{
+    TutorialFinger,
+    TutorialLeftArrow,
+    TutorialRightArrow,
+    TutorialUpArrow,
+    TutorialDownArrow,
+    TutorialWindowWithBtn,
+    TutorialWindowWithNoBtn,
+    TutorialWindowWithSprite,
+}
