@@ -243,6 +243,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and prefab, as a fresh start of the player.</summary>
         public static void Reset(int seed)
         {
+            foreach (GameObject go in AllObjects().ToList())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             roots.Clear(); pendingDestroy.Clear(); sceneBuilders.Clear(); prefabs.Clear(); keysDown.Clear(); keysNext.Clear();
             sceneToLoad = null; activeScene = ""; quitRequested = false; frameCount = 0; Time.now = 0;
             Random.state = new System.Random(seed);
