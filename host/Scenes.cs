@@ -29,13 +29,14 @@ static class Scenes
             var yimao = go.AddComponent<YimaoGiftManager>();
             yimao.buyButton = Add<Button>(go.transform, "BuyButton");
             yimao.closeButton = Add<Button>(go.transform, "CloseButton");
+            Label(go.transform, "Title", "Yimao Gift");
         });
         Prefab("Prefabs/UI/LevelHighlight", go => { });
         Prefab("Prefabs/UI/LevelButton", go =>
         {
             go.AddComponent<Button>();
             var button = go.AddComponent<LevelButtonController>();
-            button.starGoArr = Enumerable.Range(1, 3).Select(i => Node(go.transform, "Star" + i)).ToArray();
+            button.starGoArr = Stars(go.transform);
         });
         Prefab("Prefabs/UI/Avatar", go => { });
         var lanterns = new Dictionary<string, BubbleTypeEnum>
@@ -45,6 +46,19 @@ static class Scenes
         };
         foreach (var pair in lanterns)
             Prefab("Prefabs/Game/Lantern/Lantern_" + pair.Key, go => go.AddComponent<Lantern>().type = pair.Value);
+    }
+
+    /// <summary>A text standing for art, so that show prints it while it is visible.</summary>
+    static Text Label(Transform parent, string name, string text)
+    {
+        var label = Add<Text>(parent, name);
+        label.text = text;
+        return label;
+    }
+
+    static GameObject[] Stars(Transform parent)
+    {
+        return Enumerable.Range(1, 3).Select(i => Label(parent, "Star" + i, "*").gameObject).ToArray();
     }
 
     static SpawnPool Pool(Transform parent, string poolName, IEnumerable<string> names, Action<GameObject> build = null)
@@ -86,6 +100,7 @@ static class Scenes
         var root = Node(null, "Home", 0, 0, false);
         var t = root.transform;
         var startCanvas = Node(t, "StartCanvas");
+        Label(startCanvas.transform, "StartButton", "Start");
         var homeCanvas = Node(t, "HomeCanvas");
         var h = homeCanvas.transform;
 
@@ -93,6 +108,7 @@ static class Scenes
         start.startCanvasPanelGo = startCanvas;
         start.homeCanvasPanelGo = homeCanvas;
         start.exitGamePanelGo = Node(startCanvas.transform, "ExitGame", 0, 0, false);
+        Label(start.exitGamePanelGo.transform, "Title", "Exit the game?");
 
         var w = Node(t, "Windows").transform;
         var playLevel = Window(w, "PlayLevel");
@@ -104,7 +120,7 @@ static class Scenes
         Add<AudioSettingController>(home.homeCommonWindows[5].transform, "Audio");
 
         var ui = Add<HomeUIManager>(t, "HomeUIManager");
-        ui.energyFullDisplayGo = Node(h, "EnergyFull");
+        ui.energyFullDisplayGo = Label(h, "EnergyFull", "Full").gameObject;
         ui.energyNotFullDisplayText = Add<Text>(h, "EnergyCountDown");
         ui.energyCountLabel = Add<Text>(h, "EnergyCount");
         ui.coinCountLabel = Add<Text>(h, "CoinCount");
@@ -165,7 +181,7 @@ static class Scenes
         var win = Window(w, "Win", false);
         var winUI = win.gameObject.AddComponent<WinUI>();
         winUI.buyStarBtnTrans = Add<Button>(win.transform, "BuyStarButton").transform;
-        winUI.starGoArr = Enumerable.Range(1, 3).Select(i => Node(win.transform, "Star" + i)).ToArray();
+        winUI.starGoArr = Stars(win.transform);
         var purchase = Window(w, "InGamePurchase");
 
         var game = Add<GameManager>(t, "GameManager");
@@ -188,7 +204,7 @@ static class Scenes
         var score = Add<ScoreManager>(t, "ScoreManager");
         score.targetTrans = Node(score.transform, "TargetTrans", -300, 640).transform;
         score.scoreProgressBar = Add<ScoreProgressBar>(score.transform, "ScoreProgressBar");
-        score.scoreProgressBar.starGoArr = Enumerable.Range(1, 3).Select(i => Node(score.scoreProgressBar.transform, "Star" + i)).ToArray();
+        score.scoreProgressBar.starGoArr = Stars(score.scoreProgressBar.transform);
 
         Add<LevelDataManager>(t, "LevelDataManager");
         Add<EffectManager>(t, "EffectManager");

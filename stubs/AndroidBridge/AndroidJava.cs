@@ -15,7 +15,7 @@ namespace UnityEngine
         public static bool paid;
         /// <summary>Every call the game made, as "method arg1 arg2".</summary>
         public static readonly List<string> calls = new List<string>();
-        static string listener_;
+        static readonly Dictionary<string, string> listeners_ = new Dictionary<string, string>();
         static int trade_;
 
         public T GetStatic<T>(string fieldName) where T : class { return (T)(object)new AndroidJavaObject(); }
@@ -29,13 +29,13 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             calls.Add(string.Join(" ", new[] { methodName }.Concat(args.Select(a => Convert.ToString(a)))));
-            GameObject listener = listener_ == null ? null : GameObject.Find(listener_);
+            GameObject listener = GameObject.Find(listeners_.GetValueOrDefault(methodName == "billingMMPay" ? "initMMPay" : "initPay") ?? "");
             switch (methodName)
             {
                 case "initPay":
                 case "initMMPay":
-                    listener_ = (string)args[2];
-                    GameObject.Find(listener_)?.SendMessage("OnInitFinish", "100");
+                    listeners_[methodName] = (string)args[2];
+                    GameObject.Find((string)args[2])?.SendMessage("OnInitFinish", "100");
                     break;
                 case "pay":
                     if (paid && listener != null)
