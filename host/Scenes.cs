@@ -181,6 +181,7 @@ static class Scenes
         var win = Window(w, "Win", false);
         var winUI = win.gameObject.AddComponent<WinUI>();
         winUI.buyStarBtnTrans = Add<Button>(win.transform, "BuyStarButton").transform;
+        Label(winUI.buyStarBtnTrans, "Label", "Buy 3 stars");
         winUI.starGoArr = Stars(win.transform);
         var purchase = Window(w, "InGamePurchase");
 

@@ -70,8 +70,5 @@ namespace PathologicalGames
             instance.gameObject.SendMessage("OnDespawned", this);
             instance.gameObject.SetActive(false);
         }
-
-        /// <summary>How many instances are out now, per prefab name.</summary>
-        public IEnumerable<Transform> spawnedInstances { get { return spawned; } }
     }
 }
