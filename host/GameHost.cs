@@ -168,8 +168,8 @@ public static class GameHost
         {
             sb.AppendLine();
             sb.Append((row + GlobalRef.ColOffset) % 2 == 1 ? " " : "");
-            for (int col = 0; RowColUtility.IsValidPos(row, col); col++)
-                sb.Append(Letter(grid.GetBubbleByRowCol(new RowCol(row, col)))).Append(' ');
+            sb.Append(string.Join(" ", Enumerable.Range(0, GameConfig.MaxCol).Where(col => RowColUtility.IsValidPos(row, col))
+                .Select(col => Letter(grid.GetBubbleByRowCol(new RowCol(row, col))))));
         }
         return sb.ToString().TrimEnd();
     }
