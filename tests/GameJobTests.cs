@@ -55,12 +55,15 @@ public class GameJobTests
     public void MatchPopDropAndScore_ThreeOfAColourPopAndWhatHangsFromThemFalls()
     {
         Play.Level(1, 1);
+        Bubble hanging = Grid.GetBubbleByRowCol(new RowCol(3, 6));
         Play.Run(Play.ShootUp, "wait 1");
         Assert.Equal("G G G B . . . . B G G G", Row(2));
+        Assert.True(hanging.gameObject.activeSelf && hanging.transform.position.y < Grid.GetWorldPosByRowCol(3, 6).y);
         Assert.Equal(3, Play.Grid().Split('\n').Length - 1);
         Assert.Equal(2, Grid.curTargetCount);
         Assert.Equal(1, ScoreManager.Instance().combo);
-        Play.Run("wait 1");
+        Play.Run("wait 2");
+        Assert.False(hanging.gameObject.activeSelf);
         Assert.True(ScoreManager.Instance().score >= 500 * 2 + 10 * 3);
         Assert.Matches("RewardScore/PraiseText: (NICE|SUPER)!", Play.Run("show"));
     }
@@ -207,6 +210,7 @@ public class GameJobTests
         Assert.Equal(5, OpManager.Instance().remainingBubbleCount);
         Assert.Equal(GridState.Ready, Grid.state);
         Play.Run("call OpManager.DecRemainingBubble 6", "wait 0.3");
+        Assert.Equal(GridState.NoBubble, Grid.state);
         Play.Run("call GameUIManager.AddMoreBubbleToContinue", "wait 0.5");
         Assert.Contains("windows InSufficientCoin", Play.Run("show"));
         Play.Run("click InSufficientCoin/CloseButton", "wait 0.3", "call GameManager.OnCloseNoBubble", "wait 0.5");
