@@ -299,5 +299,5 @@ static class Scenes
 class FloatTextAnimation : MonoBehaviour
 {
     void OnSpawned() { Invoke("Finish", GameConfig.ScoreTextFoatTime); }
-    void Finish() { SendMessage("DespawnSelf"); }
+    void Finish() { gameObject.SendMessage("DespawnSelf"); }
 }

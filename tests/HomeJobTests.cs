@@ -84,7 +84,7 @@ public class HomeJobTests
         Assert.Contains("Chapter2/Lock/UnlockStarCountLabel: 27 stars", show);
         Transform level3 = GameObject.Find("Chapter1").transform.Find("Level3");
         Assert.Equal(level3.position, GameObject.Find("Avatar").transform.position);
-        Assert.Equal("LevelHighlight", level3.Find("LevelButton").GetChild(0).name);
+        Assert.NotNull(level3.Find("LevelButton/LevelHighlight"));
 
         Play.Run("click Chapter1/Level4/LevelButton");
         Assert.Contains("windows \n", Play.Run("show"));

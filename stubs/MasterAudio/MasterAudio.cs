@@ -6,8 +6,8 @@ public class MasterAudio : MonoBehaviour
 {
     /// <summary>Every sound played, in order.</summary>
     public static readonly List<string> played = new List<string>();
+    /// <summary>The music playing, null when stopped.</summary>
     public static string playlistClip;
-    public static bool playlistPlaying;
     public static bool playlistsMuted;
     public static bool MixerMuted { get; set; }
 
@@ -17,9 +17,9 @@ public class MasterAudio : MonoBehaviour
     }
 
     public static void PlaySound(string sound) { PlaySoundAndForget(sound); }
-    public static void StartPlaylist(string playlist) { playlistPlaying = true; }
-    public static void TriggerPlaylistClip(string clip) { playlistClip = clip; playlistPlaying = true; }
-    public static void StopPlaylist() { playlistPlaying = false; }
+    public static void StartPlaylist(string playlist) { playlistClip = playlist; }
+    public static void TriggerPlaylistClip(string clip) { playlistClip = clip; }
+    public static void StopPlaylist() { playlistClip = null; }
     public static void MuteAllPlaylists() { playlistsMuted = true; }
     public static void UnmuteAllPlaylists() { playlistsMuted = false; }
 }

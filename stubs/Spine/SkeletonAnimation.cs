@@ -3,7 +3,5 @@ using UnityEngine;
 
 public class SkeletonAnimation : MonoBehaviour
 {
-    /// <summary>How many times the animation was restarted.</summary>
-    public int resets;
-    public void Reset() { resets++; }
+    public void Reset() { }
 }

@@ -50,8 +50,6 @@ namespace UnityEngine
             return copy.GetComponent(original.GetType());
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
         public static Object FindObjectOfType(Type type)
         {
             foreach (GameObject go in Engine.AllObjects())
@@ -144,9 +142,7 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public Camera camera { get { return GetComponent<Camera>(); } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -238,7 +234,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static bool quitRequested { get; internal set; }
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         /// <summary>Forgets every object, scene and prefab, as a fresh start of the player.</summary>
         public static void Reset(int seed)
@@ -276,7 +272,7 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) { keysNext.Add(key); }
 
-        public static IEnumerable<GameObject> AllObjects()
+        internal static IEnumerable<GameObject> AllObjects()
         {
             foreach (GameObject root in roots.ToArray())
                 foreach (Transform t in root.transform.SelfAndDescendants()) yield return t.gameObject;

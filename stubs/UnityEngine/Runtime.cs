@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         internal static double now;
         public static float deltaTime { get { return 1f / 30f; } }
-        public static float time { get { return (float)now; } }
     }
 
     public enum KeyCode { None, Escape, W, L, X }

@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public Transform root { get { return parent_ == null ? this : parent_.root; } }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {
@@ -32,7 +32,7 @@ namespace UnityEngine
             set { localPosition = parent_ == null ? value : parent_.InverseTransformPoint(value); }
         }
 
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = new Quaternion { eulerAngles = value }; } }
+        internal Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = new Quaternion { eulerAngles = value }; } }
 
         public Vector3 TransformPoint(Vector3 local)
         {
@@ -59,9 +59,6 @@ namespace UnityEngine
             if (wasActive != gameObject.activeInHierarchy) Engine.ActivationChanged(gameObject, !wasActive);
         }
 
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-
         public Transform Find(string path)
         {
             Transform cur = this;
@@ -84,7 +81,7 @@ namespace UnityEngine
             list.Insert(System.Math.Min(index, list.Count), this);
         }
 
-        public IEnumerable<Transform> SelfAndDescendants()
+        internal IEnumerable<Transform> SelfAndDescendants()
         {
             yield return this;
             foreach (Transform child in children.ToArray())

@@ -8,7 +8,6 @@ namespace Vectrosity
     {
         public string name;
         public List<Vector2> points2;
-        public float lineWidth;
         public float textureOffset;
         public float textureScale;
         public Color color = Color.white;
@@ -21,7 +20,6 @@ namespace Vectrosity
         {
             this.name = name;
             points2 = points;
-            lineWidth = width;
             lines.Add(this);
         }
 
