@@ -24,5 +24,6 @@ static class Program
             string output = GameHost.Run(line);
             if (output.Length > 0) Console.WriteLine(output);
         }
+        UnityEngine.PlayerPrefs.Save();
     }
 }

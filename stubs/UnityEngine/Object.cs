@@ -316,6 +316,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.Update(Time.deltaTime);
             foreach (GameObject go in pendingDestroy.ToArray()) DestroyNow(go);
             pendingDestroy.Clear();
+            PlayerPrefs.Save();
             if (sceneToLoad != null)
             {
                 string scene = sceneToLoad;

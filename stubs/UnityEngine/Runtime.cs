@@ -33,7 +33,11 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; }
         public static string loadedLevelName { get { return Engine.activeScene; } }
         public static void LoadLevelAsync(string name) { Engine.sceneToLoad = name; }
-        public static void Quit() { Engine.quitRequested = true; }
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            Engine.quitRequested = true;
+        }
     }
 
     public static class Debug
@@ -48,12 +52,18 @@ namespace UnityEngine
     {
         static string path_ = "playerprefs.prefs";
         static Dictionary<string, int> values_;
+        static bool dirty_;
 
-        /// <summary>The file the ints are kept in; setting it reads that file.</summary>
+        /// <summary>The file the ints are kept in; setting it saves the last file and reads that one.</summary>
         public static string path
         {
             get { return path_; }
-            set { path_ = value; values_ = null; }
+            set
+            {
+                Save();
+                path_ = value;
+                values_ = null;
+            }
         }
 
         static Dictionary<string, int> values
@@ -80,6 +90,14 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             values[key ?? ""] = value;
+            dirty_ = true;
+        }
+
+        /// <summary>Writes the file; the engine calls it at the end of each frame and on quit.</summary>
+        public static void Save()
+        {
+            if (!dirty_) return;
+            dirty_ = false;
             File.WriteAllLines(path_, values.Select(p => p.Key + "=" + p.Value));
         }
     }
