@@ -164,7 +164,6 @@ namespace UnityEngine
     public class SpriteRenderer : Behaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
