@@ -1,6 +1,7 @@
 // Stand-in for Unity's Android bridge (AndroidJavaClass/AndroidJavaObject) and the carrier billing
 // activity behind it. It reports the carrier from a setting, answers init calls with
-// OnInitFinish("100"), and answers pay calls unpaid; only a test may switch it to paid.
+// OnInitFinish("100"), and answers pay calls unpaid; only a test may switch it to paid. Each call
+// it is given is written as a log line ("billing pay 30000887725902 unpaid").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,12 +24,14 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args)
         {
             calls.Add(methodName);
+            Debug.Log("billing " + methodName);
             return (T)(object)carrier;
         }
 
         public void Call(string methodName, params object[] args)
         {
             calls.Add(string.Join(" ", new[] { methodName }.Concat(args.Select(a => Convert.ToString(a)))));
+            Debug.Log("billing " + calls[calls.Count - 1] + (methodName == "pay" || methodName == "billingMMPay" ? (paid ? " paid" : " unpaid") : ""));
             GameObject listener = GameObject.Find(listeners_.GetValueOrDefault(methodName == "billingMMPay" ? "initMMPay" : "initPay") ?? "");
             switch (methodName)
             {
