@@ -1,6 +1,7 @@
 // Stand-in for DOTween: tweens and sequences that advance each frame by the frame time, end on their
 // end value and then call OnComplete; loops, delay, relative values, kill, pause and restart, and
-// the Transform shortcuts the game uses. Every ease is linear.
+// the Transform shortcuts the game uses. Every ease is linear. In safe mode a tween whose callback
+// throws is logged and killed, and the frame goes on.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -177,12 +178,22 @@ namespace DG.Tweening
     {
         internal static readonly List<Tween> tweens = new List<Tween>();
 
-        public static void Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour) { }
+        static bool safeMode_;
+
+        public static void Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour) { safeMode_ = useSafeMode; }
         public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity) { }
 
         internal static void Update(float dt)
         {
-            foreach (Tween t in tweens.ToArray()) t.Advance(dt);
+            foreach (Tween t in tweens.ToArray())
+            {
+                try { t.Advance(dt); }
+                catch (Exception e) when (safeMode_)
+                {
+                    Debug.Log("DOTween safe mode: " + e.Message);
+                    t.killed = true;
+                }
+            }
             tweens.RemoveAll(t => t.killed);
         }
 
