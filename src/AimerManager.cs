@@ -190,7 +190,9 @@ public class AimerManager : Singleton<AimerManager>
         {
             // For a vertical segment this returns the bottom of the circle, or a point half a
             // radius below the centre, rather than the exact crossing.
-            return Mathf.Approximately(center.x, startPoint.x) ? new Vector2(center.x, center.y - radius) : new Vector2(startPoint.x, center.y - radius * 0.5f);
+            var verticalIntersection = Mathf.Approximately(center.x, startPoint.x) ? new Vector2(center.x, center.y - radius) : new Vector2(startPoint.x, center.y - radius * 0.5f);
+            sqrDisFromStart = Vector2.SqrMagnitude(verticalIntersection - startPoint);
+            return verticalIntersection;
         }
 
         //静态求解直线与圆相交的坐标方法
@@ -285,9 +287,14 @@ public class AimerManager : Singleton<AimerManager>
 
             if (dstPos.x < 0)
             {
-                // Wall hit height from tan times the distance to the wall; this is only correct on
-                // the left wall, where that distance equals shotPos_.x.
+                // Wall hit height from tan times the distance to the left wall, shotPos_.x.
                 var firstIntersection = new Vector2(0, tan * shotPos_.x + shotPos_.y);
+                var firstHit = GetMostCloseIntersection(shotPos, firstIntersection);
+                if (firstHit != Vector2.zero)
+                {
+                    linePt.Add(firstHit);
+                    return linePt;
+                }
                 linePt.Add(firstIntersection);
 
                 // Reflecting the end point across x = 0 gives the point reached after bouncing off
@@ -308,7 +315,13 @@ public class AimerManager : Singleton<AimerManager>
             }
             else if (dstPos.x > (maxScreenWidth))
             {
-                var firstIntersection = new Vector2(maxScreenWidth, tan * shotPos_.x + shotPos_.y);
+                var firstIntersection = new Vector2(maxScreenWidth, tan * (maxScreenWidth - shotPos_.x) + shotPos_.y);
+                var firstHit = GetMostCloseIntersection(shotPos, firstIntersection);
+                if (firstHit != Vector2.zero)
+                {
+                    linePt.Add(firstHit);
+                    return linePt;
+                }
                 linePt.Add(firstIntersection);
 
                 // Reflection across the right wall: x' = 2W - x.
@@ -346,9 +359,8 @@ public class AimerManager : Singleton<AimerManager>
         // Between the two thresholds the line goes straight to the top with no bounce.
         if (angle >= rightThresholdAngle_ && angle <= leftThresholdAngle_)
         {
-            // The end x is shotPos_.x plus height times cos(angle), not height / tan(angle), so it
-            // is not on the aim line.
-            var lastPos = new Vector2(shotPos_.x + (topPos_.y - shotPos_.y) * Mathf.Cos(angle), topPos_.y);
+            // The end x is shotPos_.x plus height / tan(angle), so it lies on the aim line.
+            var lastPos = new Vector2(shotPos_.x + (topPos_.y - shotPos_.y) / Mathf.Tan(angle), topPos_.y);
             var pos = GetMostCloseIntersection(shotPos, lastPos);
 
             if (pos != Vector2.zero)
@@ -376,8 +388,8 @@ public class AimerManager : Singleton<AimerManager>
             }
 
             // Side 0 aims right, so the first wall is at x = maxScreenWidth; side 1 aims left, so
-            // the wall is at x = 0.
-            var curPos = new Vector2((curBoardSide + 1) % 2 * maxScreenWidth, tan * shotPos_.x + shotPos_.y);
+            // the wall is at x = 0. The height climbed is tan times the distance to that wall.
+            var curPos = new Vector2((curBoardSide + 1) % 2 * maxScreenWidth, tan * (curBoardSide == 0 ? maxScreenWidth - shotPos_.x : shotPos_.x) + shotPos_.y);
 
             var pos = GetMostCloseIntersection(shotPos, curPos);
             if (pos != Vector2.zero)

@@ -72,13 +72,12 @@ public class BigLevelGroup : MonoBehaviour {
 		if (needUnlockAnimation == true)
 		{
 			isInUnlocking = true;
-			// Without a lockController, isInUnlocking stays true and MapManager's wait loop would
-			// never end.
+			// The slots are revealed, and isInUnlocking cleared, with or without a lockController.
 			if (lockController != null)
 			{
 				lockController.PerformUnlock();
-				StartCoroutine(StartSeqDisplay());
 			}
+			StartCoroutine(StartSeqDisplay());
 		}
 		else
 		{

@@ -212,6 +212,7 @@ public class Bubble : MonoBehaviour
             {
                 p.Despawn(maskTransform_);
             }
+            maskTransform_ = null;
         }
 
         //删除加载到球上的效果
@@ -228,6 +229,7 @@ public class Bubble : MonoBehaviour
                     p.Despawn(bubbleEffectTransList_[i]);
                 }
             }
+            bubbleEffectTransList_.Clear();
         }
 
         Singleton<EffectManager>.Instance().PerformDestroyEffect(selfTrans.position, EffectIdx.Pop2Effect);
@@ -240,12 +242,23 @@ public class Bubble : MonoBehaviour
 
     public void PerfromElastic(Vector3 direction)
     {
+        // Running position tweens are completed first, so the bump starts from the bubble's cell.
+        if (adjustPosTweener_ != null)
+        {
+            adjustPosTweener_.Kill(true);
+            adjustPosTweener_ = null;
+        }
+        if (elasticTweener_ != null)
+        {
+            elasticTweener_.Kill(true);
+            elasticTweener_ = null;
+        }
+
         direction = direction.normalized;
         // Fixed 8-unit nudge in local space, whatever the length of the input.
         direction *= 8;
 
-        // The yoyo with two loops moves out and back, so the bubble ends where it started unless
-        // another tween moves it.
+        // The yoyo with two loops moves out and back, so the bubble ends where it started.
         elasticTweener_ = selfTrans_.DOLocalMove(localPos + direction, 0.1f).SetEase(Ease.InOutElastic).SetLoops(2, LoopType.Yoyo);
 
         if (type == BubbleTypeEnum.OBSTACLE_BUBBLE_METAL)

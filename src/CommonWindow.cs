@@ -12,6 +12,8 @@ public class CommonWindow : MonoBehaviour {
     selfGo_.SetActive(true);
     // Moving it to the last sibling draws it above the other children of the same parent.
     selfTrans_.SetAsLastSibling();
+    // A close tween still running would hide the window once it ends, so it is killed first.
+    selfTrans_.DOKill();
     selfTrans_.localScale = 0.05f * Vector3.one;
     selfTrans_.DOScale(Vector3.one, 0.2f);
   }

@@ -190,9 +190,8 @@ public class EffectManager : Singleton<EffectManager>
     public void PerformDeathEffect(Vector3 worldPos)
     {
         Transform deathEftTrans = effectPool_.Spawn(GetEffectNameByIdx(EffectIdx.DeathEffect));
-        // The effect is placed at local (0,0,-10) rather than at worldPos; the z of -10 keeps it
-        // in front of the bubbles.
-        deathEftTrans.localPosition = new Vector3(0, 0, -10);
+        // The effect is placed at worldPos with a z of -10, which keeps it in front of the bubbles.
+        deathEftTrans.position = new Vector3(worldPos.x, worldPos.y, -10);
     }
 
     /// <summary>
@@ -640,9 +639,7 @@ public class EffectManager : Singleton<EffectManager>
             Bubble curBubble = gridManager_.GetBubbleByRowCol(rc);
             Vector3 worldPos = gridManager_.GetWorldPosByRowCol(rc);
 
-            // Spawned with no position or rotation, unlike other fire effects; worldPos is
-            // computed but not used.
-            effectPool_.Spawn(GetEffectNameByIdx(EffectIdx.SkillFireEffect));
+            effectPool_.Spawn(GetEffectNameByIdx(EffectIdx.SkillFireEffect), worldPos, Quaternion.identity);
             if (curBubble != null)
             {
                 curBubble.PerformPop();

@@ -22,6 +22,7 @@ public class EffectSelfDespawn : MonoBehaviour {
   }
 
   void OnDespawned (SpawnPool pool) {
+    CancelInvoke("DespawnSelf");
     selfTrans_.SetParent(pool.transform);
   }
 }

@@ -51,9 +51,9 @@ public class HomeUIManager : Singleton<HomeUIManager>
 			}
 			else
 			{
-				// The countdown assumes deltaSecond is below 300, so RecoverEnergy must move
-				// LastEnergyRecoverTime forward. At 170 s elapsed the label reads 2:10.
-				energyNotFullDisplayText.text = ConvertDeltaSecondsToString((int)(300 - deltaSecond));
+				// The countdown runs from LastEnergyRecoverTime, which RecoverEnergy may have moved
+				// forward. At 170 s elapsed the label reads 2:10.
+				energyNotFullDisplayText.text = ConvertDeltaSecondsToString((int)(300 - (curTime - playerDataManager_.LastEnergyRecoverTime)));
 			}
 
 			energyCountLabel.text = playerDataManager_.Energy.ToString();

@@ -107,13 +107,13 @@ public class LevelDataManager : Singleton<LevelDataManager>
 		totalNum += yellowChance;
 		int yellowIdx = totalNum;
 		totalNum += greenChance;
-		// Draws 0..totalNum-1; each colour wins when the draw is at or below its running sum.
+		// Draws 0..totalNum-1; each colour wins when the draw is below its running sum.
 		int randomNum = Random.Range(0, totalNum);
-		if ((blueChance != 0) && (randomNum <= blueIdx)) {
+		if ((blueChance != 0) && (randomNum < blueIdx)) {
 			return BubbleTypeEnum.BUBBLE_COLOR_BLUE;
-		} else if ((redChance != 0) && (randomNum <= redIdx)) {
+		} else if ((redChance != 0) && (randomNum < redIdx)) {
 			return BubbleTypeEnum.BUBBLE_COLOR_RED;
-		} else if ((yellowChance != 0) && (randomNum <= yellowIdx)) {
+		} else if ((yellowChance != 0) && (randomNum < yellowIdx)) {
 			return BubbleTypeEnum.BUBBLE_COLOR_YELLOW;
 		} else {
 			return BubbleTypeEnum.BUBBLE_COLOR_GREEN;
@@ -181,11 +181,11 @@ public class LevelDataManager : Singleton<LevelDataManager>
 		int greenIdx = totalNum;
 		totalNum += yellowChance;
 		int randomNum = Random.Range(0, totalNum);
-		if ((redChance != 0) && (randomNum <= redIdx)) {
+		if ((redChance != 0) && (randomNum < redIdx)) {
 			return BubbleTypeEnum.BUBBLE_COLOR_RED;
-		} else if ((blueChance != 0) && (randomNum <= blueIdx)) {
+		} else if ((blueChance != 0) && (randomNum < blueIdx)) {
 			return BubbleTypeEnum.BUBBLE_COLOR_BLUE;
-		} else if ((greenChance != 0) && (randomNum <= greenIdx)) {
+		} else if ((greenChance != 0) && (randomNum < greenIdx)) {
 			return BubbleTypeEnum.BUBBLE_COLOR_GREEN;
 		} else {
 			return BubbleTypeEnum.BUBBLE_COLOR_YELLOW;

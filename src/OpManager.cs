@@ -489,7 +489,7 @@ public class OpManager : Singleton <OpManager>
 			return Color.white;
 		}
 		
-		if(firstShotBubble_.isRainbow){
+		if(firstShotBubble_.isRainbow || rainbowTrans_ != null){
 			return Color.white;
 		}
 		

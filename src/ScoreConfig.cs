@@ -82,9 +82,8 @@ public class ScoreConfig {
     if (idx > 5) {
       idx = 6;
     }
-    // The lower bound comes from the pop table and the upper bound from the combo table; with idx
-    // 2 the result is random in 50..100.
-    return UnityEngine.Random.Range(PopRewardScoreConfig[idx - 1], ComboScoreConfig[idx]+1);
+    // Both bounds come from the pop table; with idx 2 the result is random in 50..100.
+    return UnityEngine.Random.Range(PopRewardScoreConfig[idx - 1], PopRewardScoreConfig[idx]+1);
   }
 
   public static int GetDropRewardScore(int dropCount) {

@@ -37,11 +37,12 @@ public class SkillUltimateEffect : MonoBehaviour {
     Transform selfTrans = transform;
     selfTrans.localScale = 0.1f * Vector3.one;
     while (curTime < totalTime) {
-      // The loop exits before curTime reaches totalTime, so the final scale can stay just under 1.
       float curScale = Mathf.Lerp(0.1f, 1, curTime / totalTime);
       selfTrans.localScale = curScale * Vector3.one;
       curTime += Time.deltaTime;
       yield return null;
     }
+    // The loop exits before curTime reaches totalTime, so the full scale is set at the end.
+    selfTrans.localScale = Vector3.one;
   }
 }

@@ -111,7 +111,7 @@ public class SkillUtility {
 				if (typeList.Contains(SkillType.SkillD)) {
 					return SkillType.SkillBD;
 				}
-			} else if (typeList.Contains(SkillType.SkillC)) {
+			} else if (typeList.Contains(SkillType.SkillC) && typeList.Contains(SkillType.SkillD)) {
 				return SkillType.SkillCD;
 			}
 		}

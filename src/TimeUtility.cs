@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TimeUtility {
 	public static int GetUnixTimeSeconds () {
-    return (int)(System.DateTime.Now - new System.DateTime(1970, 1, 1)).TotalSeconds;
+    return (int)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
 	}
 
   /// <summary>

@@ -33,7 +33,7 @@ public class TutorialManager : Singleton<TutorialManager>
     {
         get
         {
-            return tutorialTransToClear_.Count == 0;
+            return tutorialTransToClear_.Count > 0;
         }
     }
 
@@ -198,6 +198,7 @@ public class TutorialManager : Singleton<TutorialManager>
                         windowTrans = SpawnTutorialUnit(TutorialUnitType.TutorialWindowWithSprite);
                         TutorialWindowWithSprite tutorialWindow = windowTrans.GetComponent<TutorialWindowWithSprite>();
                         tutorialWindow.desLabel.text = tutorialInfo.description;
+                        tutorialWindow.windowBtn.onClick.RemoveAllListeners();
                         tutorialWindow.windowBtn.onClick.AddListener(() => {
                             ClearTutorial(type);
                         });
@@ -210,6 +211,7 @@ public class TutorialManager : Singleton<TutorialManager>
                         windowTrans = SpawnTutorialUnit(TutorialUnitType.TutorialWindowWithBtn);
                         TutorialWindowWithBtn tutorialWindow = windowTrans.GetComponent<TutorialWindowWithBtn>();
                         tutorialWindow.desLabel.text = tutorialInfo.description;
+                        tutorialWindow.windowBtn.onClick.RemoveAllListeners();
                         tutorialWindow.windowBtn.onClick.AddListener(() => {
                             ClearTutorial(type);
                         });

@@ -120,6 +120,7 @@ public class WinUI : MonoBehaviour {
 		// Cancelling first stops a pending PerformWinEffect from spawning an effect after the
 		// screen closes.
 		CancelInvoke("PerformWinEffect");
+		winLight.DOKill();
 		if (winEffectTrans_ != null && PoolManager.Pools["EffectPool"].IsSpawned(winEffectTrans_)) {
 			PoolManager.Pools["EffectPool"].Despawn(winEffectTrans_);		
 		}

@@ -1,7 +1,7 @@
 // Stand-in for DOTween: tweens and sequences that advance each frame by the frame time, end on their
 // end value and then call OnComplete; loops, delay, relative values, kill, pause and restart, and
-// the Transform shortcuts the game uses. Every ease is linear. In safe mode a tween whose callback
-// throws is logged and killed, and the frame goes on.
+// the Transform shortcuts the game uses, which DOKill finds by their transform. Every ease is
+// linear. In safe mode a tween whose callback throws is logged and killed, and the frame goes on.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +30,8 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal bool autoKill = true, paused, killed, completed, inSequence;
         internal TweenCallback onComplete;
+        /// <summary>The object a shortcut tweens, which DOKill looks for.</summary>
+        internal object target;
 
         /// <summary>Moves the tween to time t (delay excluded) from its start.</summary>
         internal abstract void Goto(float t);
@@ -255,16 +257,26 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform t, Vector3 end, float duration, bool snapping = false) { return DOTween.To(() => t.position, v => t.position = v, end, duration); }
-        public static Tweener DOMoveX(this Transform t, float end, float duration) { return DOTween.To(() => t.position.x, v => t.position = new Vector3(v, t.position.y, t.position.z), end, duration); }
-        public static Tweener DOMoveY(this Transform t, float end, float duration) { return DOTween.To(() => t.position.y, v => t.position = new Vector3(t.position.x, v, t.position.z), end, duration); }
-        public static Tweener DOLocalMove(this Transform t, Vector3 end, float duration, bool snapping = false) { return DOTween.To(() => t.localPosition, v => t.localPosition = v, end, duration); }
-        public static Tweener DOLocalMoveX(this Transform t, float end, float duration) { return DOTween.To(() => t.localPosition.x, v => t.localPosition.x = v, end, duration); }
-        public static Tweener DOLocalMoveY(this Transform t, float end, float duration) { return DOTween.To(() => t.localPosition.y, v => t.localPosition.y = v, end, duration); }
-        public static Tweener DOScale(this Transform t, Vector3 end, float duration) { return DOTween.To(() => t.localScale, v => t.localScale = v, end, duration); }
+        static Tweener On(Transform t, Tweener tween) { tween.target = t; return tween; }
+
+        /// <summary>Kills the running tweens that a shortcut started on this transform.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            Tween[] found = DOTween.tweens.FindAll(t => ReferenceEquals(t.target, target) && !t.killed).ToArray();
+            foreach (Tween t in found) t.Kill(complete);
+            return found.Length;
+        }
+
+        public static Tweener DOMove(this Transform t, Vector3 end, float duration, bool snapping = false) { return On(t, DOTween.To(() => t.position, v => t.position = v, end, duration)); }
+        public static Tweener DOMoveX(this Transform t, float end, float duration) { return On(t, DOTween.To(() => t.position.x, v => t.position = new Vector3(v, t.position.y, t.position.z), end, duration)); }
+        public static Tweener DOMoveY(this Transform t, float end, float duration) { return On(t, DOTween.To(() => t.position.y, v => t.position = new Vector3(t.position.x, v, t.position.z), end, duration)); }
+        public static Tweener DOLocalMove(this Transform t, Vector3 end, float duration, bool snapping = false) { return On(t, DOTween.To(() => t.localPosition, v => t.localPosition = v, end, duration)); }
+        public static Tweener DOLocalMoveX(this Transform t, float end, float duration) { return On(t, DOTween.To(() => t.localPosition.x, v => t.localPosition.x = v, end, duration)); }
+        public static Tweener DOLocalMoveY(this Transform t, float end, float duration) { return On(t, DOTween.To(() => t.localPosition.y, v => t.localPosition.y = v, end, duration)); }
+        public static Tweener DOScale(this Transform t, Vector3 end, float duration) { return On(t, DOTween.To(() => t.localScale, v => t.localScale = v, end, duration)); }
         public static Tweener DOScale(this Transform t, float end, float duration) { return t.DOScale(Vector3.one * end, duration); }
-        public static Tweener DOScaleX(this Transform t, float end, float duration) { return DOTween.To(() => t.localScale.x, v => t.localScale.x = v, end, duration); }
-        public static Tweener DOScaleY(this Transform t, float end, float duration) { return DOTween.To(() => t.localScale.y, v => t.localScale.y = v, end, duration); }
-        public static Tweener DOLocalRotate(this Transform t, Vector3 end, float duration, RotateMode mode = RotateMode.Fast) { return DOTween.To(() => t.localEulerAngles, v => t.localEulerAngles = v, end, duration); }
+        public static Tweener DOScaleX(this Transform t, float end, float duration) { return On(t, DOTween.To(() => t.localScale.x, v => t.localScale.x = v, end, duration)); }
+        public static Tweener DOScaleY(this Transform t, float end, float duration) { return On(t, DOTween.To(() => t.localScale.y, v => t.localScale.y = v, end, duration)); }
+        public static Tweener DOLocalRotate(this Transform t, Vector3 end, float duration, RotateMode mode = RotateMode.Fast) { return On(t, DOTween.To(() => t.localEulerAngles, v => t.localEulerAngles = v, end, duration)); }
     }
 }

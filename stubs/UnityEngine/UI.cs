@@ -15,6 +15,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 

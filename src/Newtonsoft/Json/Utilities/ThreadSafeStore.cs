@@ -42,8 +42,7 @@ namespace Newtonsoft.Json.Utilities
       {
         if (_store == null)
         {
-          _store = new Dictionary<TKey, TValue>();
-          _store[key] = value;
+          _store = new Dictionary<TKey, TValue> { { key, value } };
         }
         else
         {
