@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using PathologicalGames;
 using UnityEngine;
+using Vectrosity;
 using Xunit;
 
 /// <summary>
@@ -11,6 +14,20 @@ public class GameJobTests
 {
     static GridManager Grid { get { return GridManager.Instance(); } }
     static string Row(int row) { return Play.Grid().Split('\n')[row + 1].Trim(); }
+
+    /// <summary>How far a point of the drawn aim line lies off the ray from the launcher through its first point.</summary>
+    static float OffTheAimRay(int point)
+    {
+        List<Vector2> line = VectorLine.lines.First(l => l.name == "MiddleLine").drawnPoints;
+        Vector2 shot = Camera.main.WorldToScreenPoint(OpManager.Instance().firstShotPos.position);
+        Vector2 dir = line[0] - shot, to = line[point < 0 ? line.Count + point : point] - shot;
+        return Mathf.Abs(dir.x * to.y - dir.y * to.x) / dir.magnitude;
+    }
+
+    static IEnumerable<Vector2> Spawned(string name)
+    {
+        return Engine.FindAll<Transform>().Where(t => t.name == name).Select(t => (Vector2)t.position);
+    }
 
     [Fact]
     public void GameStart_BuildsTheLevelWithLabelsBackgroundLanternsReadyGoAndTutorial()
@@ -37,6 +54,9 @@ public class GameJobTests
         Play.Level(1, 1);
         Play.Run("call OpManager.SwapShotBubble", "wait 0.4", "press 600 500");
         Assert.Contains("line MiddleLine", Play.Run("show"));
+        Play.Run("move 700 400");
+        Assert.Equal(719f, VectorLine.lines.First(l => l.name == "MiddleLine").drawnPoints[1].x);
+        Assert.InRange(OffTheAimRay(1), 0f, 0.1f);
         Play.Run("move 700 140");
         Assert.DoesNotContain("line MiddleLine", Play.Run("show"));
         Play.Run("release 700 140", "wait 0.5");
@@ -125,6 +145,12 @@ public class GameJobTests
         Assert.Equal("B B B Y . . . Y Y B B B", Row(0));
         Assert.Equal("B B Y . . . . Y Y B B", Row(1));
         Assert.Equal("g G G . . . . . B G G g", Row(2));
+
+        SkillEffectInfo three = SkillUtility.GenerateSkillEffectInfo(new List<SkillType> { SkillType.SkillA, SkillType.SkillB, SkillType.SkillC }, new List<RowCol> { new RowCol(0, 5) });
+        EffectManager.Instance().PerformSkillEffect(three);
+        Play.Run("wait 0.1");
+        Assert.Equal(three.bombList.Select(rc => (Vector2)Grid.GetWorldPosByRowCol(rc)).OrderBy(p => p.x).ThenBy(p => p.y),
+            Spawned("SkillFireEffect").OrderBy(p => p.x).ThenBy(p => p.y));
     }
 
     [Fact]
@@ -137,6 +163,24 @@ public class GameJobTests
         var lantern = Object.FindObjectOfType(typeof(Lantern)) as Lantern;
         Assert.Equal(1f, lantern.lanternProgressBar.value, 3);
         Assert.Equal(10, PlayerDataManager.Instance().Coin);
+
+        // A recycled bubble lets go of the effect and mask it wore, which may serve another bubble now.
+        SpawnPool pool = PoolManager.Pools["BubblePool"];
+        Bubble first = Play.Find(b => b.normalType == BubbleTypeEnum.TARGET_BUBBLE);
+        Bubble second = Play.Find(b => b != first);
+        Transform effect = pool.Spawn("BombEffect");
+        Transform mask = first.maskTransform;
+        first.AddBubbleEffect(BubbleTypeEnum.SUPER_BUBBLE_BOMB, effect);
+        pool.Despawn(first.selfTrans);
+        Assert.Same(effect, pool.Spawn("BombEffect"));
+        second.AddBubbleEffect(BubbleTypeEnum.SUPER_BUBBLE_BOMB, effect);
+        second.maskTransform = pool.Spawn("BubbleMask");
+        Assert.Same(mask, second.maskTransform);
+        Assert.Same(first.selfTrans, pool.Spawn("Bubble"));
+        pool.Despawn(first.selfTrans);
+        Assert.True(pool.IsSpawned(effect) && pool.IsSpawned(mask));
+        Assert.Same(second.selfTrans, effect.parent);
+        Assert.Same(second.selfTrans, mask.parent);
     }
 
     [Fact]
@@ -147,6 +191,11 @@ public class GameJobTests
         Play.Run("click DaojuBar/AddFiveBubble", "click DaojuBar/SuperAimer", "wait 0.2");
         Assert.Equal(27, OpManager.Instance().remainingBubbleCount);
         Assert.True(AimerManager.Instance().isAimerOn);
+        Play.Run("press 700 400");
+        Assert.InRange(OffTheAimRay(1), 0f, 0.1f);
+        Play.Run("move 600 1000");
+        Assert.InRange(OffTheAimRay(-1), 0f, 0.1f);
+        Play.Run("move 700 140", "release 700 140");
         Play.Run("click DaojuBar/AddFiveBubble", "wait 0.3");
         Assert.Contains("InGamePurchase/Name: Five More Bubbles", Play.Run("show"));
         Play.Run("click InGamePurchase/CloseButton", "wait 0.3");
@@ -218,7 +267,10 @@ public class GameJobTests
         Assert.Equal(GameStatus.Over, GameManager.Instance().status);
 
         Play.Level(3, 1);
-        Play.Find(b => b.type == BubbleTypeEnum.OBSTACLE_BUBBLE_DEATH).PerformPop();
+        Bubble death = Play.Find(b => b.type == BubbleTypeEnum.OBSTACLE_BUBBLE_DEATH);
+        Vector2 deathAt = death.transform.position;
+        death.PerformPop();
+        Assert.Equal(new[] { deathAt }, Spawned("DeathEffect"));
         Play.Run("wait 0.5");
         Assert.Equal(GridState.Lose, Grid.state);
         Assert.Contains("windows Lose", Play.Run("show"));
@@ -251,8 +303,10 @@ public class GameJobTests
     {
         Play.Level(1, 2);
         Assert.Contains("TutorialWindowWithBtn/DesLabel: Tap the bubble box to swap bubbles.", Play.Run("show"));
+        Assert.True(TutorialManager.Instance().isInTutorial);
         Play.Run("call OpManager.SwapShotBubble", "wait 0.1");
         Assert.Null(GameObject.Find("TutorialWindowWithBtn"));
+        Assert.False(TutorialManager.Instance().isInTutorial);
 
         Play.Level(1, 4, "addFiveBubble_unlock=1", "addFiveBubble_count=1");
         Assert.NotNull(GameObject.Find("TutorialDownArrow"));

@@ -28,6 +28,21 @@ public class PlayerDataRuleTests
         Assert.Equal(8, data.EnergyMax);
         Assert.Equal(8, data.Energy);
         Assert.Equal(8, PlayerPrefs.GetInt(PlayerDataManager.ENERGY_COUNT_KEY));
+
+        // The recovery clock is kept in Unix time on a device east of UTC too.
+        string zone = System.Environment.GetEnvironmentVariable("TZ");
+        System.Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+        System.TimeZoneInfo.ClearCachedData();
+        try
+        {
+            data.UpgradeMaxEnergy();
+            Assert.InRange(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - PlayerPrefs.GetInt(PlayerDataManager.LAST_ENERGY_RECOVER_TIME_KEY), 0, 2);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("TZ", zone);
+            System.TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]
@@ -127,6 +142,7 @@ public class BoardRuleTests
         Assert.Equal(SkillType.SkillAC, SkillUtility.GetCombineSkillType(new List<SkillType> { SkillType.SkillC, SkillType.SkillA }));
         Assert.Equal(SkillType.SkillBD, SkillUtility.GetCombineSkillType(new List<SkillType> { SkillType.SkillD, SkillType.SkillB }));
         Assert.Equal(SkillType.SkillNone, SkillUtility.GetCombineSkillType(new List<SkillType> { SkillType.SkillD, SkillType.SkillD }));
+        Assert.Equal(SkillType.SkillNone, SkillUtility.GetCombineSkillType(new List<SkillType> { SkillType.SkillC, SkillType.SkillC }));
         Assert.Equal(SkillType.SkillThree, SkillUtility.GetCombineSkillType(new List<SkillType> { SkillType.SkillA, SkillType.SkillB, SkillType.SkillD }));
         Assert.Equal(SkillType.SkillUltimate, SkillUtility.GetCombineSkillType(new List<SkillType> { SkillType.SkillA, SkillType.SkillB, SkillType.SkillC, SkillType.SkillD }));
         Assert.True(SkillUtility.IsSkillTypeListHasMultiLine(new List<SkillType> { SkillType.SkillB, SkillType.SkillC }));
