@@ -260,11 +260,9 @@ namespace DG.Tweening
         static Tweener On(Transform t, Tweener tween) { tween.target = t; return tween; }
 
         /// <summary>Kills the running tweens that a shortcut started on this transform.</summary>
-        public static int DOKill(this Component target, bool complete = false)
+        public static void DOKill(this Component target)
         {
-            Tween[] found = DOTween.tweens.FindAll(t => ReferenceEquals(t.target, target) && !t.killed).ToArray();
-            foreach (Tween t in found) t.Kill(complete);
-            return found.Length;
+            foreach (Tween t in DOTween.tweens) if (ReferenceEquals(t.target, target)) t.Kill();
         }
 
         public static Tweener DOMove(this Transform t, Vector3 end, float duration, bool snapping = false) { return On(t, DOTween.To(() => t.position, v => t.position = v, end, duration)); }
