@@ -144,13 +144,13 @@ public class GameManager : Singleton<GameManager>
             }     
         }
 
-        if (Input.GetKeyDown(KeyCode.W))
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.W))
         {
             ScoreManager.Instance().score = LevelDataManager.Instance().levelData.star2;
             OnWin();
         }
 
-        if (Input.GetKeyDown(KeyCode.L))
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.L))
         {
             ScoreManager.Instance().score = 0;
             OnLose();

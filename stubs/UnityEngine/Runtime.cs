@@ -44,6 +44,8 @@ namespace UnityEngine
     {
         /// <summary>Where log lines go; null keeps them quiet.</summary>
         public static TextWriter output = Console.Error;
+        /// <summary>True in the editor and in development builds; the host runs as the editor.</summary>
+        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { output?.WriteLine(message); }
         public static void LogError(object message) { output?.WriteLine("ERROR " + message); }
     }
