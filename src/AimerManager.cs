@@ -57,10 +57,10 @@ public class AimerManager : Singleton<AimerManager>
 
         // One bubble spans a twelfth of the screen width, e.g. 1080 pixels wide gives 89.9 pixels
         // per bubble.
-        bubbleSizeOnScreen_ = (Screen.width - 1) / 12f;
+        bubbleSizeOnScreen_ = (Screen.width - 1) / (float)GameConfig.MaxCol;
         // Fixed preview length used while the full aimer is off, e.g. 808.5 pixels on a 1080-pixel
         // screen.
-        aimerLineLength_ = 0.75f * (Screen.width - 1);
+        aimerLineLength_ = GameConfig.AimerLineLength * (Screen.width - 1);
 
         //init vector lines
         leftLine_ = new VectorLine("LeftLine", new List<Vector2>(), lineMaterial, lineWidth);

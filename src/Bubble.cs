@@ -256,10 +256,10 @@ public class Bubble : MonoBehaviour
 
         direction = direction.normalized;
         // Fixed 8-unit nudge in local space, whatever the length of the input.
-        direction *= 8;
+        direction *= GameConfig.BubbleElasticDis;
 
         // The yoyo with two loops moves out and back, so the bubble ends where it started.
-        elasticTweener_ = selfTrans_.DOLocalMove(localPos + direction, 0.1f).SetEase(Ease.InOutElastic).SetLoops(2, LoopType.Yoyo);
+        elasticTweener_ = selfTrans_.DOLocalMove(localPos + direction, GameConfig.BubbleElasticTime).SetEase(Ease.InOutElastic).SetLoops(2, LoopType.Yoyo);
 
         if (type == BubbleTypeEnum.OBSTACLE_BUBBLE_METAL)
         {
@@ -358,14 +358,14 @@ public class Bubble : MonoBehaviour
             var objectText = PathologicalGames.PoolManager.Pools["ScoreTextPool"].Spawn("PlusText");
             objectText.position = Singleton<GridManager>.Instance().GetWorldPosByRowCol(row, col);
             // Plus bubbles give back 2 remaining shots and minus bubbles take 2 away.
-            Singleton<OpManager>.Instance().AddRemainingBublle(2);
+            Singleton<OpManager>.Instance().AddRemainingBublle(GameConfig.PlusBubbleAddCount);
             MasterAudio.PlaySoundAndForget("BubblePlus");
         }
         if (normalType == BubbleTypeEnum.OBSTACLE_BUBBLE_MINUS)
         {
             var objectText = PathologicalGames.PoolManager.Pools["ScoreTextPool"].Spawn("MinusText");
             objectText.position = Singleton<GridManager>.Instance().GetWorldPosByRowCol(row, col);
-            Singleton<OpManager>.Instance().DecRemainingBubble(2);
+            Singleton<OpManager>.Instance().DecRemainingBubble(GameConfig.MinusBubbleDecCount);
             MasterAudio.PlaySoundAndForget("BubbleMinus");
         }
 
@@ -409,8 +409,8 @@ public class Bubble : MonoBehaviour
         var curBubblePos = localPos;
         // Random sideways speed of up to ±500 units a second, under 1500 units/s² of downward
         // gravity.
-        var veclocity = new Vector3(Random.Range(-1f, 1f) * 500, 0);
-        var gravity = new Vector3(0, -1500f);
+        var veclocity = new Vector3(Random.Range(-1f, 1f) * GameConfig.MaxDropVelocityX, 0);
+        var gravity = new Vector3(0, -GameConfig.DropGravity);
 
         // The loop tests world y while the motion is applied in local space, so it stops once the
         // bubble drops below the destroy line.
@@ -444,12 +444,12 @@ public class Bubble : MonoBehaviour
         var curBubblePos = localPos;
         // Launches up and mostly rightwards (x from -250 to 600, y from 1440 to 1800), then falls
         // for one second.
-        var veclocity = new Vector3(Random.Range(-0.5f, 1.2f) * 500, Random.Range(0.8f, 1f) * 1800);
-        var gravity = new Vector3(0, -1500f);
+        var veclocity = new Vector3(Random.Range(-0.5f, 1.2f) * GameConfig.MaxFireWorkVelocityX, Random.Range(0.8f, 1f) * GameConfig.MaxFireWorkVelocityY);
+        var gravity = new Vector3(0, -GameConfig.DropGravity);
 
         MasterAudio.PlaySoundAndForget("RemainFireWork");
 
-        while (duration < 1f)
+        while (duration < GameConfig.FireWorkDuration)
         {
             curBubblePos += veclocity * Time.deltaTime;
             veclocity += gravity * Time.deltaTime;

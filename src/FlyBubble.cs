@@ -26,7 +26,7 @@ public class FlyBubble  {
     {
         this.bubble = bubble;
         // Fixed speed of 2000; angle is in radians.
-        this.speed = new Vector2(2000f * Mathf.Cos(angle), 2000f * Mathf.Sin(angle));
+        this.speed = new Vector2(GameConfig.FlyBubbleSpeed * Mathf.Cos(angle), GameConfig.FlyBubbleSpeed * Mathf.Sin(angle));
 
         localPos = bubble.localPos;
 

@@ -10,7 +10,7 @@ public class GameUtility {
     /// </summary>
     public static float CalculateLeftAngle(float angle)
     {
-        float newAngle = angle + 30f * Mathf.Deg2Rad;
+        float newAngle = angle + GameConfig.AimerAngle * Mathf.Deg2Rad;
 
         if (newAngle > Mathf.PI)
         {
@@ -27,7 +27,7 @@ public class GameUtility {
     /// </summary>
     public static float CalculateRightAngle(float angle)
     {
-        return angle - 30f * Mathf.Deg2Rad;
+        return angle - GameConfig.AimerAngle * Mathf.Deg2Rad;
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ public class GameUtility {
     {
         float deg = angle * Mathf.Rad2Deg;
 
-        if (deg < 10f || deg > 170f)
+        if (deg < GameConfig.MostSmallShotAngle || deg > 170f)
         {
             return false;
         }

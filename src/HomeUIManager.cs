@@ -40,9 +40,9 @@ public class HomeUIManager : Singleton<HomeUIManager>
 		{
 			var curTime = TimeUtility.GetUnixTimeSeconds();
 			var deltaSecond = curTime - playerDataManager_.LastEnergyRecoverTime;
-			var recoeverCount = deltaSecond / 300;
+			var recoverCount = deltaSecond / GameConfig.EnergyRecoverTime;
 
-			playerDataManager_.RecoverEnergy((int)recoeverCount);
+			playerDataManager_.RecoverEnergy(recoverCount);
 
 			if (playerDataManager_.IsEnergyFull())
 			{
@@ -53,7 +53,7 @@ public class HomeUIManager : Singleton<HomeUIManager>
 			{
 				// The countdown runs from LastEnergyRecoverTime, which RecoverEnergy may have moved
 				// forward. At 170 s elapsed the label reads 2:10.
-				energyNotFullDisplayText.text = ConvertDeltaSecondsToString((int)(300 - (curTime - playerDataManager_.LastEnergyRecoverTime)));
+				energyNotFullDisplayText.text = ConvertDeltaSecondsToString(GameConfig.EnergyRecoverTime - (curTime - playerDataManager_.LastEnergyRecoverTime));
 			}
 
 			energyCountLabel.text = playerDataManager_.Energy.ToString();

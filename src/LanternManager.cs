@@ -161,7 +161,7 @@ public class LanternManager : Singleton<LanternManager>
 		}
 		
 		if (lantern != null) {
-			lantern.AddEnergy(0.25f);
+			lantern.AddEnergy(GameConfig.LanternFillRate);
 		}
 	}
 	

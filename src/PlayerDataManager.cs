@@ -140,7 +140,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 		}
 		else
 		{
-			Coin = 0;
+			Coin = GameConfig.InitCoint;
 			PlayerPrefs.SetInt(COIN_COUNT_KEY,Coin);
 		}
 
@@ -150,7 +150,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 		}
 		else
 		{
-			EnergyMax = 5;
+			EnergyMax = GameConfig.InitMaxEnergy;
 			PlayerPrefs.SetInt(ENERGY_MAX_KEY,EnergyMax);
 		}
 
@@ -178,8 +178,8 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 
 		// There are 10 chapters of 10 levels. Entry i is chapter i/10+1 and level i%10+1, so i =
 		// 23 is chapter 3, level 4.
-		levelInfoList = new List<LevelInfo>(100);
-		for (int i = 0; i < 100; i++)
+		levelInfoList = new List<LevelInfo>(GameConfig.MaxLevel);
+		for (int i = 0; i < GameConfig.MaxLevel; i++)
 		{
 			int bigLevel = i / 10 + 1;
 			int smallLevel = i % 10 + 1;
@@ -404,7 +404,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 	{
 		// Each upgrade raises the cap by 3 and refills energy to the new cap. For example, 5
 		// becomes 8, with energy set to 8.
-		EnergyMax += 3;
+		EnergyMax += GameConfig.EnergyUpgradeStep;
 		Energy = EnergyMax;
 		PlayerPrefs.SetInt(ENERGY_MAX_KEY,EnergyMax);
 		PlayerPrefs.SetInt(ENERGY_COUNT_KEY,Energy);
@@ -634,7 +634,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 			case ItemType.GuanyinStone:
 				return preferentialGuanyinstoneCount;
 			default:
-				return 20;
+				return GameConfig.PreferentialUpper;
 		}
 	}
 
@@ -694,7 +694,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 				{
 					// The daily cap is 20 half-price purchases per item type. GetPreferentialCount
 					// returns 20 for any other type, so those types always count as capped.
-					if (GetPreferentialCount(type) >= 20)
+					if (GetPreferentialCount(type) >= GameConfig.PreferentialUpper)
 					{
 						Singleton<CommonWindowManager>.Instance().OpenWindow("PreferentialReachUpper");
 					}
@@ -723,7 +723,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 		// Chapter n needs (n-1)*27 stars, which is 27 of the 30 stars in each earlier chapter. For
 		// example, chapter 3 needs 54. Past chapter 10 the result is 1000, which is more than the
 		// 300 stars the 100 levels can give.
-		return (bigLevel - 1) * 27;
+		return (bigLevel - 1) * GameConfig.StarNeededEveryBigLevel;
 	}
 
 	bool CanNextBigLevelUnlock(int nextBigLevel)
@@ -807,7 +807,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 	public LevelInfo GetLevelInfo(int bigLevel, int smallLevel)
 	{
 		int index = (bigLevel - 1) * 10 + (smallLevel - 1);
-		if (index >= 0 && index < 100)
+		if (index >= 0 && index < GameConfig.MaxLevel)
 		{
 			return levelInfoList[index];
 		}

@@ -137,7 +137,7 @@ public class RowColUtility
 		}
 		
 		int colBase = col - 1 + (row + GlobalRef.ColOffset) % 2;
-		for (int count = 0; count < 6; ++count) {
+		for (int count = 0; count < GameConfig.MaxSnakeRow; ++count) {
 			if (count % 2 == 0) {
 				if (IsValidPos(row - count - 1, colBase)) {
 					result.Add(new RowCol(row - count - 1, colBase));
@@ -166,11 +166,11 @@ public class RowColUtility
 		List<RowCol> result = new List<RowCol>();
 		
 		// Rows 0 to 150 pass this check, but IsValidPos rejects 150, so that row returns empty.
-		if (row < 0 || row > 150) {
+		if (row < 0 || row > GameConfig.MaxRow) {
 			return result;
 		}
 		
-		for (int col = 0; col < 12; ++col)
+		for (int col = 0; col < GameConfig.MaxCol; ++col)
 		{
 			if (IsValidPos(row, col)) {
 				result.Add(new RowCol(row, col));
@@ -190,7 +190,7 @@ public class RowColUtility
 			return false;
 		}
 
-		if (row >= 150 || col >= (12 - (row + GlobalRef.ColOffset) % 2)) {
+		if (row >= GameConfig.MaxRow || col >= (GameConfig.MaxCol - (row + GlobalRef.ColOffset) % 2)) {
 			return false;
 		}
 		
