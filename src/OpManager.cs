@@ -248,9 +248,9 @@ public class OpManager : Singleton <OpManager>
 			
 		while(remainingBubbleCount_ > 0)
 		{
-			Bubble testBubble = BubbleFactory.Instance().CreateFireworkBubble(secondShotPos);
+			Bubble fireworkBubble = BubbleFactory.Instance().CreateFireworkBubble(secondShotPos);
 			
-			testBubble.PerformFireWork();
+			fireworkBubble.PerformFireWork();
 			
 			remainingBubbleCount_--;
 			UpdateRemainingCount();
@@ -591,7 +591,7 @@ public class OpManager : Singleton <OpManager>
 			secondShotBubbleTrans.DOLocalMoveY(firstShotBubbleTrans.localPosition.y, 0.3f).SetEase(swapBubbleCurveY).OnComplete(()=>
 			{											
 				secondShotBubble_ = firstShotBubble_;
-				firstShotBubble_ = tmpBubble;;
+				firstShotBubble_ = tmpBubble;
 				
 				isSwapping_ = false;
 				

@@ -25,7 +25,7 @@ public class PreferentialCountDownTextController : MonoBehaviour {
 			int curSecond = minute * 60 + second;
 			int deltaSecond = 3600 - curSecond;
 			
-			minute = (int)(deltaSecond / 60);
+			minute = deltaSecond / 60;
 			second = deltaSecond % 60;
 			
 			string secondStr;

@@ -7,14 +7,14 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
   /// Lazily finds an active T in the scene, and returns null when there is none.
   /// </summary>
   public static T Instance () {
-    if (Singleton<T>._instance == null) {
-      Singleton<T>._instance = GameObject.FindObjectOfType(typeof(T)) as T;
+    if (_instance == null) {
+      _instance = GameObject.FindObjectOfType(typeof(T)) as T;
     }
 
-    return Singleton<T>._instance;
+    return _instance;
   }
 
   public static void SetInstance(T instance) {
-    Singleton<T>._instance = instance;
+    _instance = instance;
   }
 }
