@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on, through the first commit's classes.
+/// The rules of the save, the board and the services, through the game's own classes.
 /// </summary>
 public class PlayerDataRuleTests
 {

@@ -6,11 +6,11 @@ using Vectrosity;
 using Xunit;
 
 /// <summary>
-/// Jobs 11 to 20, the game scene, with GridManager's rules. Level 1-1 has, from row 2 down:
+/// The game scene, with GridManager's rules. Level 1-1 has, from row 2 down:
 /// "G G G B R r r R B G G G" (r: red targets) and row 3 " . . . . B . G . . . ."; its first shot is
 /// red and its second blue; a shot straight up parks at row 3, column 5.
 /// </summary>
-public class GameJobTests
+public class GameSceneTests
 {
     static GridManager Grid { get { return GridManager.Instance(); } }
     static string Row(int row) { return Play.Grid().Split('\n')[row + 1].Trim(); }

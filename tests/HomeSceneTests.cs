@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 10: loading, the start screen, the home map and its stores, through host/'s commands.
+/// Loading, the start screen, the home map and its stores, through host/'s commands.
 /// </summary>
-public class HomeJobTests
+public class HomeSceneTests
 {
     static PlayerDataManager Data { get { return PlayerDataManager.Instance(); } }
 
