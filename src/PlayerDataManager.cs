@@ -634,7 +634,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 			case ItemType.GuanyinStone:
 				return preferentialGuanyinstoneCount;
 			default:
-				return GameConfig.PreferentialUpper;
+				return 20;
 		}
 	}
 
@@ -694,7 +694,7 @@ public class PlayerDataManager : Singleton<PlayerDataManager> {
 				{
 					// The daily cap is 20 half-price purchases per item type. GetPreferentialCount
 					// returns 20 for any other type, so those types always count as capped.
-					if (GetPreferentialCount(type) >= GameConfig.PreferentialUpper)
+					if (GetPreferentialCount(type) >= 20)
 					{
 						Singleton<CommonWindowManager>.Instance().OpenWindow("PreferentialReachUpper");
 					}
